@@ -131,6 +131,7 @@ public class Scene
 	{
 		GameObject go = new GameObject(name);
 		go.transform.parent = parent;
+		go.transform.localPosition = Vector3.zero;
 		return go;
 	}
 
