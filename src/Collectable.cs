@@ -92,7 +92,7 @@ public class Collectable : MonoBehaviour
 				break;
 			}
 			
-			if (collectableType != CollectableType.pipe || collectableType != CollectableType.tnt)
+			if (collectableType != CollectableType.pipe && collectableType != CollectableType.tnt)
 			{
 				transform.parent.SendMessage("Remove", gameObject);
 			}

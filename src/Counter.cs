@@ -65,9 +65,9 @@ public class Counter : MonoBehaviour
             // Ceil shows 3, 2, 1. For example, 2.3 s left shows 3.
             label.text = Mathf.Ceil(timeLeft).ToString();
 
-            // This holds only while timeLeft rounds to 0.05 s (0.045 to 0.055), so it may fire on
-            // no frame or on several.
-            if (Mathf.Round(timeLeft * 100f) / 10f == 0.5f)
+            // This holds while timeLeft rounds to 0.5 s (0.45 to 0.55), so it fires on each frame
+            // in that span.
+            if (Mathf.Round(timeLeft * 10f) / 10f == 0.5f)
             {
                 if (OnHalfSecondLeft != null)
                 {

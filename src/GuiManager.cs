@@ -148,12 +148,12 @@ public class GuiManager : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Stores the connected flag before refreshing so the choice persists across sessions.
+	/// Stores the connected flag before logging in so the choice persists across sessions.
 	/// </summary>
 	public void ConnectLeaderboard(){
 		PlayerPrefs.SetString("connected","true");
 		connectRoot.SetActive(false);
-		userManager.RefreshLeaderboard();
+		StartCoroutine(userManager.LoadUser());
 	}
 	
 	/// <summary>

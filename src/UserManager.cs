@@ -415,7 +415,7 @@ public IEnumerator SubmitHighscore(int score)
 	public string GetVersion()
 	{
 		ParseUser currentUser = ParseUser.CurrentUser;
-		return (currentUser["version"].ToString());
+		return currentUser.Keys.Contains("version") ? currentUser["version"].ToString() : string.Empty;
 	}
 
 	public bool isHighScore()
