@@ -509,7 +509,7 @@ public class GameManager : MonoBehaviour
 	        {
                 guiManager.scoreLabel.text = Mathf.Floor(score).ToString();
             }
-        } else if (currentState != GameState.playing && currentState != GameState.paused)
+        } else if (currentState != GameState.playing && currentState != GameState.paused && currentState != GameState.gameOver)
 	    {
             score = 0f;
             elapsedTime = 0f;
