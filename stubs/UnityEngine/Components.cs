@@ -116,12 +116,6 @@ namespace UnityEngine
 			Vector2 v;
 			return offsets.TryGetValue(propertyName, out v) ? v : new Vector2(0f, 0f);
 		}
-
-		public Vector2 GetTextureScale(string propertyName)
-		{
-			Vector2 v;
-			return scales.TryGetValue(propertyName, out v) ? v : new Vector2(1f, 1f);
-		}
 	}
 
 	/// <summary>

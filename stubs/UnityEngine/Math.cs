@@ -15,11 +15,6 @@ namespace UnityEngine
 			this.x = x;
 			this.y = y;
 		}
-
-		public override string ToString()
-		{
-			return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1})", x, y);
-		}
 	}
 
 	public struct Vector3
@@ -33,10 +28,6 @@ namespace UnityEngine
 			this.x = x;
 			this.y = y;
 			this.z = z;
-		}
-
-		public Vector3(float x, float y) : this(x, y, 0f)
-		{
 		}
 
 		public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
@@ -95,13 +86,6 @@ namespace UnityEngine
 
 	public static class Mathf
 	{
-		public const float PI = (float)Math.PI;
-
-		public static float Abs(float f) { return Math.Abs(f); }
-		public static float Min(float a, float b) { return Math.Min(a, b); }
-		public static float Max(float a, float b) { return Math.Max(a, b); }
-		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
-
 		/// <summary>
 		/// Halves round to the even number, as in Unity.
 		/// </summary>
@@ -114,11 +98,6 @@ namespace UnityEngine
 		public static float Clamp(float value, float min, float max)
 		{
 			return value < min ? min : value > max ? max : value;
-		}
-
-		public static float Lerp(float a, float b, float t)
-		{
-			return a + (b - a) * Clamp(t, 0f, 1f);
 		}
 
 		public static float MoveTowards(float current, float target, float maxDelta)
@@ -152,9 +131,7 @@ namespace UnityEngine
 
 	public static class Random
 	{
-		static System.Random random = new System.Random();
-
-		public static int seed { set { random = new System.Random(value); } }
+		static readonly System.Random random = new System.Random();
 
 		/// <summary>
 		/// The upper bound is left out for ints and kept for floats, as in Unity.
