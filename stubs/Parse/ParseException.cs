@@ -3,7 +3,6 @@ using System;
 
 namespace Parse
 {
-
 	public class ParseException : Exception
 	{
 		public enum ErrorCode

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 
 namespace Parse
 {
-
 	public static class ParseFacebookUtils
 	{
 		// The token is only checked for presence and the expiration is not checked: there is no Facebook to ask.

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 
 namespace Parse
 {
-
 	public class ParseObject
 	{
 		internal readonly string className;

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 
 namespace Parse
 {
-
 	public class ParseQuery<T> where T : ParseObject
 	{
 		private readonly string className;

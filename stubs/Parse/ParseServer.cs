@@ -8,7 +8,6 @@ using System.Threading.Tasks;
 
 namespace Parse
 {
-
 	public static class ParseServer
 	{
 		internal class Record
