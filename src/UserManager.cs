@@ -36,7 +36,6 @@ public class UserManager : MonoBehaviour
 	{
 		if(!gameManager.isDebug)
 		{
-			PlayerPrefs.SetString("connected","true");
 			numerOfLaunches = PlayerPrefs.GetInt("numLaunches");
 			numerOfLaunches++;
 			PlayerPrefs.SetInt("numLaunches",numerOfLaunches);

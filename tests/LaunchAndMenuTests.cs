@@ -6,7 +6,7 @@ using Xunit;
 public class LaunchAndMenuTests
 {
 	[Fact]
-	public void FirstLaunchAsksThenALaterLaunchKeepsTheHighScoreAndLoadsFacebookAfterTwoSeconds()
+	public void FirstLaunchNoThenALaterLaunchLoadsThePrivateUserWithTheHighScoreKept()
 	{
 		string prefs = Path.GetTempFileName();
 		Scene scene = Game.Start(prefs: prefs);
@@ -20,11 +20,24 @@ public class LaunchAndMenuTests
 		int best = PlayerPrefs.GetInt("highscore");
 
 		scene = Game.Start(prefs: prefs);
-		scene.Run("wait 1.9");
+		scene.Run("wait 4");
+		Assert.Contains("LoadPrivateUser", Game.output.ToString());
+		Assert.StartsWith("screen: MainMenuScreen", scene.Show());
 		Assert.DoesNotContain("label Title:", scene.Show());
-		Assert.Equal(best, PlayerPrefs.GetInt("highscore"));
+		Assert.Equal("false", PlayerPrefs.GetString("connected"));
+		Assert.Equal(best, scene.userManager.user.highscore);
+	}
+
+	[Fact]
+	public void FirstLaunchYesThenALaterLaunchLoadsFacebookAfterTwoSeconds()
+	{
+		string prefs = Path.GetTempFileName();
+		Game.Start(facebook: "1", prefs: prefs).Run("wait 0.1", "click Button2", "wait 2");
+		Scene scene = Game.Start(facebook: "1", prefs: prefs);
+		scene.Run("wait 1.9");
+		Assert.DoesNotContain("Loaded facebook user", Game.output.ToString());
 		scene.Run("wait 0.2");
-		Assert.Contains("label Title: FACEBOOK REQUEST ERROR?", scene.Show());
+		Assert.Contains("Loaded facebook user: Robin", Game.output.ToString());
 	}
 
 	[Fact]

@@ -54,12 +54,12 @@ public class OnlineTests
 	public void LoginKeepsTheHigherOfTheLocalAndServerScores()
 	{
 		string data = Game.File(Game.Player(1, 500), Game.Player(2, 300));
-		Scene scene = Game.Start(facebook: "1", parse: data, prefs: Game.File("numLaunches\tint\t1", "firstTime\tint\t-50", "highscore\tint\t800"));
+		Scene scene = Game.Start(facebook: "1", parse: data, prefs: Game.File("numLaunches\tint\t1", "connected\tstring\ttrue", "firstTime\tint\t-50", "highscore\tint\t800"));
 		scene.Run("wait 3");
 		Assert.Contains("\"highscore\":800", Saved(data, "player1"));
 		Assert.Equal("800", Game.Rows(scene).Single(r => r.nameLabel.text == "YOU").highscoreLabel.text);
 
-		Game.Start(facebook: "2", parse: data, prefs: Game.File("numLaunches\tint\t1", "firstTime\tint\t-50", "highscore\tint\t100")).Run("wait 3");
+		Game.Start(facebook: "2", parse: data, prefs: Game.File("numLaunches\tint\t1", "connected\tstring\ttrue", "firstTime\tint\t-50", "highscore\tint\t100")).Run("wait 3");
 		Assert.Equal(300, PlayerPrefs.GetInt("highscore"));
 		Assert.Contains("\"highscore\":300", Saved(data, "player2"));
 	}
@@ -68,7 +68,7 @@ public class OnlineTests
 	public void GameOverSubmitsAHigherScore()
 	{
 		string data = Game.File(Game.Player(1, 10), Game.Player(2, 5000));
-		Scene scene = Game.Start(facebook: "1", parse: data, prefs: Game.File("numLaunches\tint\t1", "firstTime\tint\t-50"));
+		Scene scene = Game.Start(facebook: "1", parse: data, prefs: Game.File("numLaunches\tint\t1", "connected\tstring\ttrue", "firstTime\tint\t-50"));
 		scene.Run("wait 3", "click Play", "wait 3.2", "enter Presents/0 santa", "enter Pipes/0 santa", "wait 1");
 		int best = PlayerPrefs.GetInt("highscore");
 		Assert.True(best > 10);
