@@ -122,6 +122,18 @@ public class OnlineTests
 	}
 
 	[Fact]
+	public void UnreachableServerShowsTheLoginErrorAndPlayPrivateReturnsToTheMenu()
+	{
+		Scene scene = Game.Start(facebook: "7007", parse: Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "parse.jsonl"));
+		scene.Run("wait 0.1", "click Button2", "wait 3");
+		Assert.Contains("label Title: LOGIN ERROR", scene.Show());
+		scene.Run("click Button1", "wait 1");
+		Assert.Equal("false", PlayerPrefs.GetString("connected"));
+		Assert.StartsWith("screen: MainMenuScreen", scene.Show());
+		Assert.DoesNotContain("label Title:", scene.Show());
+	}
+
+	[Fact]
 	public void PostScorePostsTheFinalScoreAndTheAnswerTurnsTheUiBackOn()
 	{
 		Scene scene = Game.Playing(facebook: "5");

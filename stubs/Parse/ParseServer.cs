@@ -65,12 +65,19 @@ namespace Parse
 
 		internal static bool IsNumber(object value) => Convert.GetTypeCode(value) >= TypeCode.SByte && Convert.GetTypeCode(value) <= TypeCode.Decimal;
 
-		// Runs the work now and hands back its result or exception as an already completed task.
+		// Runs the work now and hands back its result or exception as an already completed task. A data file that
+		// can't be read or written fails the call as the SDK's connection failure, and the store forgets what it
+		// could not keep.
 		internal static Task<T> Complete<T>(Func<T> work)
 		{
 			try
 			{
 				return Task.FromResult(work());
+			}
+			catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
+			{
+				store = null;
+				return Task.FromException<T>(new ParseException(ParseException.ErrorCode.ConnectionFailed, e.Message));
 			}
 			catch (Exception e)
 			{
