@@ -43,7 +43,7 @@ public class ClockManager : MonoBehaviour
 			// multiplier must exceed 4.
 			gameManager.scoreMultiplier = multiplier;	
 			isMultiplying = true;
-			StartCoroutine( StartClockMultiplier() );		
+			StartCoroutine("StartClockMultiplier");		
 		}
 	}
 	
