@@ -93,8 +93,9 @@ public class SectionScore : MonoBehaviour
 	/// </summary>
 	public void Reload()
 	{
-		// Resets the collected count; the presents list is not cleared.
+		// Resets the collected count and the section's score; the presents list is not cleared.
 		this.presentCount = 0;
+		this.score = 0;
 		
 		for(int i = 0 ; i < this.transform.childCount ; i++)
 		{
