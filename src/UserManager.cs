@@ -239,7 +239,7 @@ public class UserManager : MonoBehaviour
 	        			
 						Debug.Log("Error code: " + parseException.Code);
 						
-						StartCoroutine(popUpManager.ShowAlert("Login Register error", parseException.Message+" code:"+parseException.Code , new string[1]{"OK"} ));
+						yield return StartCoroutine(popUpManager.ShowAlert("Login Register error", parseException.Message+" code:"+parseException.Code , new string[1]{"OK"} ));
 						if(PopUpManager.lastButtonClicked == 0)
 						{
 							gameManager.GotoMainMenu();
@@ -301,13 +301,13 @@ public class UserManager : MonoBehaviour
                     // Fetches the top 20 users with version "1.0.3", highest score first.
                     // ContinueWith fills leaders when the task completes, and the loop below polls
                     // for that.
-                    ParseUser.Query.WhereEqualTo("version",  "1.0.3").OrderByDescending("highscore").Limit(20).FindAsync().ContinueWith(t => {
+                    Task fill = ParseUser.Query.WhereEqualTo("version",  "1.0.3").OrderByDescending("highscore").Limit(20).FindAsync().ContinueWith(t => {
 						leaders = new List<ParseUser>(t.Result);
 					});
 					
-					// An empty result keeps this loop waiting, so the method only continues once
-					// at least one user is returned.
-					while(leaders.Count==0)
+					// An empty result or a failed query leaves leaders empty, and the caller shows
+					// the leaderboard error.
+					while(!fill.IsCompleted)
 						yield return new WaitForEndOfFrame();
 						
 					Debug.Log("got leaderboard");
@@ -357,7 +357,7 @@ public class UserManager : MonoBehaviour
 					}
 					else
 					{
-						// -1 means the count has not arrived yet. The rank is the number of users
+						// -1 means the count failed. The rank is the number of users
 						// scoring at least the player's highscore, ties included. For example, 23
 						// others at or above 850, plus the player, gives rank 24.
 						int position=-1;
@@ -438,11 +438,11 @@ public IEnumerator SubmitHighscore(int score)
 	{
 		int position=-1;
 		
-		ParseUser.Query.WhereEqualTo("version", "1.0.3").OrderByDescending("highscore").WhereGreaterThanOrEqualTo("highscore", user.highscore ).CountAsync().ContinueWith(t => {
+		Task count = ParseUser.Query.WhereEqualTo("version", "1.0.3").OrderByDescending("highscore").WhereGreaterThanOrEqualTo("highscore", user.highscore ).CountAsync().ContinueWith(t => {
 	    	position =  t.Result;
 		});
 		
-		while(position==-1)
+		while(!count.IsCompleted)
 			yield return new WaitForEndOfFrame();
 			
 		Debug.Log(position);
