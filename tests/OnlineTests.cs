@@ -126,11 +126,23 @@ public class OnlineTests
 	{
 		Scene scene = Game.Start(facebook: "7007", parse: Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "parse.jsonl"));
 		scene.Run("wait 0.1", "click Button2", "wait 3");
+		Assert.Contains("label Title: LOGIN REGISTER ERROR", scene.Show());
+		scene.Run("click Button1", "wait 1");
 		Assert.Contains("label Title: LOGIN ERROR", scene.Show());
 		scene.Run("click Button1", "wait 1");
 		Assert.Equal("false", PlayerPrefs.GetString("connected"));
 		Assert.StartsWith("screen: MainMenuScreen", scene.Show());
 		Assert.DoesNotContain("label Title:", scene.Show());
+	}
+
+	[Fact]
+	public void NoPlayerOnTheCurrentVersionShowsTheLeaderboardError()
+	{
+		string data = Game.File(Game.Player(1, 40).Replace("1.0.3", "1.0.2"));
+		Scene scene = Game.Start(facebook: "1", parse: data, prefs: Game.File("numLaunches\tint\t1", "connected\tstring\ttrue", "firstTime\tint\t-50"));
+		scene.Run("wait 4");
+		Assert.Contains("label Title: LEADERBOARD ERROR", scene.Show());
+		Assert.Empty(Game.Rows(scene));
 	}
 
 	[Fact]

@@ -92,6 +92,12 @@ public class PlayTests
 		Assert.InRange(scene.levelManager.chimneyMaterialSpeed, 1.55f, 1.5701f);
 		scene.Run("wait 3");
 		Assert.False(scene.gameManager.wind.enableEmission);
+
+		// The level's end reloads the sections: what was earned toward a bonus before it is dropped.
+		scene.Run("enter Presents/0 santa", "enter Level LevelRoot");
+		score = scene.gameManager.score;
+		scene.Run("enter Presents/0 santa", "enter Presents/1 santa", "enter Presents/2 santa");
+		Assert.Equal(score + 180f, scene.gameManager.score);
 	}
 
 	[Fact]
@@ -129,6 +135,11 @@ public class PlayTests
 		Assert.Equal(4f, scene.gameManager.scoreMultiplier);
 		Assert.False(scene.clockManager.isMultiplying);
 		Assert.Equal(0f, scene.guiManager.clockFace.alpha);
+
+		// A restart ends the boost and its timer, so a new boost runs its full duration.
+		scene.Run("enter Cogs/0 santa", "enter Cogs/1 santa", "enter Cogs/2 santa", "wait 2", "enter Pipes/0 santa", "wait 2", "click Restart", "wait 3.2");
+		scene.Run("enter Cogs/0 santa", "enter Cogs/1 santa", "enter Cogs/2 santa", "wait 4");
+		Assert.Equal(8f, scene.gameManager.scoreMultiplier);
 	}
 
 	[Fact]
