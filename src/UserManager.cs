@@ -362,7 +362,7 @@ public class UserManager : MonoBehaviour
 						// others at or above 850, plus the player, gives rank 24.
 						int position=-1;
 						yield return StartCoroutine(GetLeaderboardPosition(value=> position=value));
-							if (position!=-1 && ParseUser.CurrentUser ["version"].ToString() == "1.0.3") 
+							if (position!=-1 && GetVersion() == "1.0.3") 
 							{
 								print ("I am not in the top 20");
 								Hashtable entry = new Hashtable ();

@@ -136,13 +136,18 @@ public class OnlineTests
 	}
 
 	[Fact]
-	public void NoPlayerOnTheCurrentVersionShowsTheLeaderboardError()
+	public void APlayerOffTheCurrentVersionGetsNoRowAndAnEmptyLeaderboardShowsItsError()
 	{
-		string data = Game.File(Game.Player(1, 40).Replace("1.0.3", "1.0.2"));
-		Scene scene = Game.Start(facebook: "1", parse: data, prefs: Game.File("numLaunches\tint\t1", "connected\tstring\ttrue", "firstTime\tint\t-50"));
+		string prefs = Game.File("numLaunches\tint\t1", "connected\tstring\ttrue", "firstTime\tint\t-50");
+		Scene scene = Game.Start(facebook: "1", parse: Game.File(Game.Player(1, 40).Replace("1.0.3", "1.0.2")), prefs: prefs);
 		scene.Run("wait 4");
 		Assert.Contains("label Title: LEADERBOARD ERROR", scene.Show());
 		Assert.Empty(Game.Rows(scene));
+
+		// A new sign-up on a phone whose one-time reset already ran has no version yet.
+		scene = Game.Start(facebook: "9", parse: Game.File(Game.Player(1, 40)), prefs: prefs);
+		scene.Run("wait 4");
+		Assert.Equal(new[] { "PLAYER 1" }, Game.Rows(scene).Select(r => r.nameLabel.text));
 	}
 
 	[Fact]
