@@ -52,10 +52,10 @@ public class DiamondsPath : MonoBehaviour
             diamond.transform.parent = diamondsRoot;    
             
             diamond.name = i.ToString();
-            float blah = i * gap;
+            float distance = i * gap;
             // Converts the distance into the 0..1 path fraction that PointOnPath expects. Distance
             // 5 on length 10 gives 0.5.
-            Vector3 position = iTween.PointOnPath(path.ToArray(), blah.Remap(0, pathLength, 0, 1) );
+            Vector3 position = iTween.PointOnPath(path.ToArray(), distance.Remap(0, pathLength, 0, 1) );
             diamond.transform.position = new Vector3( position.x, position.y + height, position.z);	
 
             sectionScore.AddPresent(diamond);
